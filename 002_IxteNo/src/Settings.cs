@@ -1,0 +1,133 @@
+namespace IxteNo
+{
+    /// <summary>
+    /// Sync options as plain properties with defaults, so an instance can round-trip through XML
+    /// serialisation.
+    /// </summary>
+    public class Settings
+    {
+        /// <summary>
+        /// Codes for the Frequency property, not minutes: for example 1 means every 5 minutes and 5
+        /// means every 6 hours.
+        /// </summary>
+        public const int FREQUENCY_1_MINUTE = 0;
+        public const int FREQUENCY_5_MINUTE = 1;
+        public const int FREQUENCY_10_MINUTE = 2;
+        public const int FREQUENCY_30_MINUTE = 3;
+        public const int FREQUENCY_60_MINUTE = 4;
+        public const int FREQUENCY_6_HOUR = 5;
+        public const int FREQUENCY_12_HOUR = 6;
+
+        /// <summary>
+        /// Codes for TimeSource.
+        /// </summary>
+        public static int TIME_SOURCE_SERIAL = 0;
+        public static int TIME_SOURCE_NTP = 1;
+        public static int TIME_SOURCE_TC_USB = 2;
+
+        /// <summary>
+        /// Codes for TimeSourceType; value 1 is not used.
+        /// </summary>
+        public static int TIME_SOURCE_TYPE_ESE = 0;
+        public static int TIME_SOURCE_TYPE_SMPTE_LEITCH = 2;
+        public static int TIME_SOURCE_TYPE_SMPTE_309M = 3;
+        public static int TIME_SOURCE_TYPE_SMPTE_ESE = 4;
+        public static int TIME_SOURCE_TYPE_IRIG_A = 5;
+        public static int TIME_SOURCE_TYPE_IRIG_B = 6;
+        public static int TIME_SOURCE_TYPE_IRIG_E = 7;
+        public static int TIME_SOURCE_TYPE_IRIG_A_DC = 8;
+        public static int TIME_SOURCE_TYPE_IRIG_B_DC = 9;
+        public static int TIME_SOURCE_TYPE_IRIG_E_DC = 10;
+
+        private string _comport;
+        /// <summary>
+        /// Default sync interval is the 5-minute code, and the default source is the serial port
+        /// with a SMPTE Leitch timecode type.
+        /// </summary>
+        private int _frequency = FREQUENCY_5_MINUTE;
+        private bool _updatePCfromNTP = false;
+        private bool _updatePCfromSerial = false;
+        private bool _yearInTimecode = true;
+
+        private int _timeSource = TIME_SOURCE_SERIAL;
+        /// <summary>
+        /// LocalOrUTC starts at 0; no named constants are defined for its values.
+        /// </summary>
+        private int _localOrUTC = 0;
+        private int _timeSourceType = TIME_SOURCE_TYPE_SMPTE_LEITCH;
+        private int _modelNumber = 0;
+
+        private bool _errorDetect = false;
+        private bool _errorCorrect = false;
+
+        public Settings()
+        {
+        }
+
+        public bool YearInTimecode
+        {
+            get { return _yearInTimecode; }
+            set { _yearInTimecode = value; }
+        }
+
+        public bool ErrorDetect
+        {
+            get { return _errorDetect; }
+            set { _errorDetect = value; }
+        }
+
+        public bool ErrorCorrect
+        {
+            get { return _errorCorrect; }
+            set { _errorCorrect = value; }
+        }
+
+        public int Frequency
+        {
+            get { return _frequency; }
+            set { _frequency = value; }
+        }
+
+        public bool UpdatePCfromNTP
+        {
+            get { return _updatePCfromNTP; }
+            set { _updatePCfromNTP = value; }
+        }
+
+        public string Comport
+        {
+            get { return _comport; }
+            set { _comport = value; }
+        }
+
+        public bool UpdatePCfromSerial
+        {
+            get { return _updatePCfromSerial; }
+            set { _updatePCfromSerial = value; }
+        }
+
+        public int TimeSource
+        {
+            get { return _timeSource; }
+            set { _timeSource = value; }
+        }
+
+        public int TimeSourceType
+        {
+            get { return _timeSourceType; }
+            set { _timeSourceType = value; }
+        }
+
+        public int ModelNumber
+        {
+            get { return _modelNumber; }
+            set { _modelNumber = value; }
+        }
+
+        public int LocalOrUTC
+        {
+            get { return _localOrUTC; }
+            set { _localOrUTC = value; }
+        }
+    }
+}
