@@ -100,7 +100,15 @@ namespace IxteNo
             {
                 // Each Read is treated as one complete ServiceInfo document; at most 5000 chars
                 // are read per call.
-                BytesRead = sr.Read(chBuf, 0, 5000);
+                try
+                {
+                    BytesRead = sr.Read(chBuf, 0, 5000);
+                }
+                catch (IOException)
+                {
+                    // Off Windows a pipe the service closes can end in a reset instead of 0 bytes.
+                    break;
+                }
                 if (BytesRead > 0)
                 {
                     try

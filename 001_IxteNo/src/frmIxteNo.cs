@@ -466,37 +466,37 @@ namespace IxteNo
             switch (modelIndex)
             {
                 case 2:
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.IRIGA_MOD, "IRIG-A (Modulated)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_IRIG_A, "IRIG-A (Modulated)");
                     cmbTimecodeType.Items.Add(obj);
                     
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.IRIGB_MOD, "IRIG-B (Modulated)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_IRIG_B, "IRIG-B (Modulated)");
                     cmbTimecodeType.Items.Add(obj);
 
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.IRIGE_MOD, "IRIG-E (Modulated)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_IRIG_E, "IRIG-E (Modulated)");
                     cmbTimecodeType.Items.Add(obj);
 
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.IRIGA_DC, "IRIG-A (DC)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_IRIG_A_DC, "IRIG-A (DC)");
                     cmbTimecodeType.Items.Add(obj);
 
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.IRIGB_DC, "IRIG-B (DC)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_IRIG_B_DC, "IRIG-B (DC)");
                     cmbTimecodeType.Items.Add(obj);
 
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.IRIGE_DC, "IRIG-E (DC)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_IRIG_E_DC, "IRIG-E (DC)");
                     cmbTimecodeType.Items.Add(obj);
 
                     chkYearInTimeCode.Visible = true;
                     break;
                 default:
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.GALNENIX, "GALNENIX");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_GALNENIX, "GALNENIX");
                     cmbTimecodeType.Items.Add(obj);
 
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.SMPTE_LEITCH, "SMPTE (Leitch)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_SMPTE_LEITCH, "SMPTE (Leitch)");
                     cmbTimecodeType.Items.Add(obj);
 
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.SMPTE_309M, "SMPTE (309M)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_SMPTE_309M, "SMPTE (309M)");
                     cmbTimecodeType.Items.Add(obj);
 
-                    obj = new ESEcomboBoxItem(ESEprotocolItem.DecoderType.SMPTE_GALNENIX, "SMPTE (GALNENIX)");
+                    obj = new ESEcomboBoxItem(Settings.TIME_SOURCE_TYPE_SMPTE_GALNENIX, "SMPTE (GALNENIX)");
                     cmbTimecodeType.Items.Add(obj);
                     chkYearInTimeCode.Visible = false;
                     break;
@@ -712,13 +712,13 @@ namespace IxteNo
         {
             // Member data updates the cached clock fields that tmrStatus displays; status reports
             // go straight to the status strip.
-            if (sea.ServiceInformation.InfoType == (byte)ServiceInformation.InfoTypeEnum.ReportMemberData)
+            if (sea.ServiceInformation.InfoType == ServiceInfo.SERVICE_INFO_TYPE_TIME)
             {
                 _serialTime = sea.ServiceInformation.SerialTime;
                 _locked = sea.ServiceInformation.Locked;
                 _mode = sea.ServiceInformation.Mode;
             }
-            else if (sea.ServiceInformation.InfoType == (byte)ServiceInformation.InfoTypeEnum.ReportStatus)
+            else if (sea.ServiceInformation.InfoType == ServiceInfo.SERVICE_INFO_TYPE_STATUS)
             {
                 this.toolStripStatusLabel1.Text = sea.ServiceInformation.Status;
             }

@@ -18,16 +18,19 @@ namespace IxteNo
 
         public ServerPipe()
         {
-            // Throwaway pipe created only to obtain a default PipeSecurity to extend; its name
-            // plays no part in client traffic.
-            NamedPipeServerStream npss = new NamedPipeServerStream("seedPipe123", PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.None, 1000, 1000);
-            pipeSecurity = npss.GetAccessControl();
-            npss.Close();
+            if (PipeWorkerObject.TransmissionMode == PipeTransmissionMode.Message)
+            {
+                // Throwaway pipe created only to obtain a default PipeSecurity to extend; its name
+                // plays no part in client traffic.
+                NamedPipeServerStream npss = new NamedPipeServerStream("seedPipe123", PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.None, 1000, 1000);
+                pipeSecurity = npss.GetAccessControl();
+                npss.Close();
 
-            // Lets any local account open the sync pipe for read and write, so clients need not
-            // run under the service account.
-            PipeAccessRule par = new PipeAccessRule("Everyone", PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
-            pipeSecurity.AddAccessRule(par);
+                // Lets any local account open the sync pipe for read and write, so clients need not
+                // run under the service account.
+                PipeAccessRule par = new PipeAccessRule("Everyone", PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
+                pipeSecurity.AddAccessRule(par);
+            }
 
             // One worker per pipe instance; the count must not exceed MAX_NUMBERS_OF_THREADS or
             // creating more instances of the same pipe name fails.
@@ -83,6 +86,11 @@ namespace IxteNo
     class PipeWorkerObject
     {
         private const int MAX_NUMBERS_OF_THREADS = 4;
+        /// <summary>
+        /// Off Windows, Mono's pipes have neither message mode nor access rules, so they are made
+        /// in byte mode with no PipeSecurity.
+        /// </summary>
+        public static readonly PipeTransmissionMode TransmissionMode = Environment.OSVersion.Platform == PlatformID.Win32NT ? PipeTransmissionMode.Message : PipeTransmissionMode.Byte;
 
         private ServiceInfo _serviceInfo;
         bool _SendTime = false;
@@ -101,7 +109,7 @@ namespace IxteNo
             _PipeSecurity = ps;
             // Asynchronous option is needed for BeginWaitForConnection; up to four instances share
             // the name, one per worker.
-            pipeServer = new NamedPipeServerStream("ES_SYNC_PIPE", PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, PipeTransmissionMode.Message, PipeOptions.Asynchronous, 1000, 1000, _PipeSecurity);
+            pipeServer = new NamedPipeServerStream("ES_SYNC_PIPE", PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, TransmissionMode, PipeOptions.Asynchronous, 1000, 1000, _PipeSecurity);
             _Status = STATUS_INITIALIZE;
         }
 
@@ -141,7 +149,7 @@ namespace IxteNo
                     {
                         pipeServer.Dispose();
                         pipeServer = null;
-                        pipeServer = new NamedPipeServerStream("ES_SYNC_PIPE", PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, PipeTransmissionMode.Message, PipeOptions.Asynchronous, 1000, 1000, _PipeSecurity);
+                        pipeServer = new NamedPipeServerStream("ES_SYNC_PIPE", PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, TransmissionMode, PipeOptions.Asynchronous, 1000, 1000, _PipeSecurity);
                         pipeServer.BeginWaitForConnection(this.PipeCallBack, null);
                         _Status = STATUS_WAITING_FOR_CONNECTION;
                     }
