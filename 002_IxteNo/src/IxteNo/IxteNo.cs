@@ -63,7 +63,6 @@ namespace IxteNo.IxteNo
         IPEndPoint localEndPoint;
         Thread threadNTP;
         int _locked = 0;
-        string _comport;
         Thread threadSerial;
         byte[] InBuf = new byte[300];
         bool _NTPclientRunning = false;
@@ -713,7 +712,7 @@ namespace IxteNo.IxteNo
         /// </summary>
         public void SaveServersToFile()
         {
-            _servers.ReadServersFromFile();
+            _servers.SaveServersToFile();
         }
 
 
@@ -842,7 +841,7 @@ namespace IxteNo.IxteNo
         {
             if (threadSerial == null || threadSerial.ThreadState != System.Threading.ThreadState.Running)
             {
-                _comport = Comport;
+                _settings.Comport = Comport;
                 StartSerialThread();
             }
         }
