@@ -276,11 +276,10 @@ namespace IxteNo.Tests
         }
 
         [Fact]
-        public void ServiceButtonStartsAndStopsTheService()
+        public void ServiceButtonStartsAndStopsTheServiceThenWaitsAfterASerialSource()
         {
             string lockFile = Path.Combine(Path.GetTempPath(), "IxteNo.lock");
-            Find<RadioButton>("rbNTP").Checked = true;
-            Find<Button>("btnApply").PerformClick();
+            Assert.True(Find<RadioButton>("rbSerialClock").Checked);
             Button button = Find<Button>("btnServiceControl");
 
             button.PerformClick();
@@ -296,6 +295,15 @@ namespace IxteNo.Tests
             Assert.Equal("Service is stopped", Find<Label>("lblServiceStatus").Text);
             Assert.Equal("Start Service", button.Text);
             Assert.False(File.Exists(lockFile));
+
+            // After a serial source, a restart waits for a 25 second countdown.
+            Assert.False(button.Enabled);
+            DateTime until = DateTime.Now.AddMilliseconds(1500);
+            while (DateTime.Now < until)
+            {
+                Application.DoEvents();
+            }
+            Assert.Equal("Service can be restarted in 24 seconds", Find<Label>("lblServiceStatus").Text);
         }
     }
 }
