@@ -1,8 +1,8 @@
 // Stand-in for Windows' service manager as the control panel sees it
 // (System.ServiceProcess.ServiceController, which Mono does not implement on Linux).
 // Compiled into the control panel only off Windows. It runs the service beside the
-// control panel under mono-service; the service runs while the lock file holds the id
-// of a live process.
+// control panel under mono-service; the service is running while the lock file holds the
+// id of a live process that has started it, and Stop sends that process SIGTERM.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -13,7 +13,7 @@ namespace IxteNo
 {
     public class ServiceController
     {
-        private string _serviceName;
+        private readonly string _serviceName;
         private ServiceControllerStatus? _status;
 
         public ServiceController(string name)
@@ -64,7 +64,8 @@ namespace IxteNo
         }
 
         /// <summary>
-        /// Running once mono-service catches SIGTERM, which it turns into OnStop after OnStart.
+        /// Running once mono-service catches SIGTERM (signal 15, bit 14 of SigCgt), which it turns
+        /// into OnStop; before that a SIGTERM would end it without OnStop.
         /// </summary>
         private ServiceControllerStatus QueryStatus()
         {
