@@ -59,6 +59,8 @@ namespace IxteNo.Tests
             line.Dispose();
             socat.Kill();
             socat.WaitForExit();
+            File.Delete(Port);
+            File.Delete(deviceEnd);
         }
     }
 
