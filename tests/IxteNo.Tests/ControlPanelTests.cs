@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.IO.Pipes;
@@ -20,6 +21,16 @@ namespace IxteNo.Tests
     {
         internal static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "GALNENIX", "IxteNo");
         frmIxteNo form;
+
+        internal static string Stub(string file)
+        {
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(folder, "stubs", file)))
+            {
+                folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+            }
+            return Path.Combine(folder, "stubs", file);
+        }
 
         public ControlPanelTests()
         {
@@ -107,11 +118,7 @@ namespace IxteNo.Tests
             string[] ports = System.IO.Ports.SerialPort.GetPortNames().OrderBy(p => p, StringComparer.Ordinal).ToArray();
             Assert.Equal(ports, Find<ComboBox>("cmbSerialPorts").Items.Cast<string>());
 
-            DateTime until = DateTime.Now.AddMilliseconds(500);
-            while (DateTime.Now < until)
-            {
-                Application.DoEvents();
-            }
+            PumpUntil(() => false, 500);
             Assert.StartsWith(DateTime.Now.ToString("MM-dd-yyyy  HH:mm"), Find<Label>("lblPCtime").Text);
         }
 
@@ -265,6 +272,44 @@ namespace IxteNo.Tests
             Assert.Equal("IRIG-A (Modulated)", Find<ComboBox>("cmbTimecodeType").Text);
         }
 
+        static bool PumpUntil(Func<bool> done, int milliseconds = 10000)
+        {
+            DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
+            while (!done() && DateTime.Now < until)
+            {
+                Application.DoEvents();
+            }
+            return done();
+        }
+
+        [Fact]
+        public void HideGoesToTheTrayAndAClickOnTheIconRestores()
+        {
+            // Minimising needs a window manager and the icon a system tray: jwm has both.
+            Process wm = Process.Start(new ProcessStartInfo("jwm", "-f " + Stub("jwmrc")) { UseShellExecute = false });
+            try
+            {
+                PumpUntil(() => false, 1000);
+                NotifyIcon icon = (NotifyIcon)typeof(frmIxteNo).GetField("notifyIxteNo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                LinkLabel hide = Find<LinkLabel>("linkHide");
+
+                Raise(hide, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(hide.Links[0]));
+                PumpUntil(() => false, 1000);
+                Assert.Equal(FormWindowState.Minimized, form.WindowState);
+                Assert.False(form.ShowInTaskbar);
+                Assert.True(icon.Visible);
+
+                // WindowState reads the window manager's state. Mono raises no Resize for a restore
+                // that the click handler asks for, so the form stays off the taskbar here.
+                Process.Start(new ProcessStartInfo("xdotool", "mousemove 12 12 click 1") { UseShellExecute = false });
+                Assert.True(PumpUntil(() => form.WindowState == FormWindowState.Normal));
+            }
+            finally
+            {
+                wm.Kill();
+            }
+        }
+
         [Fact]
         public void CloseEndsTheProgram()
         {
@@ -298,11 +343,7 @@ namespace IxteNo.Tests
 
             // After a serial source, a restart waits for a 25 second countdown.
             Assert.False(button.Enabled);
-            DateTime until = DateTime.Now.AddMilliseconds(1500);
-            while (DateTime.Now < until)
-            {
-                Application.DoEvents();
-            }
+            PumpUntil(() => false, 1500);
             Assert.Equal("Service can be restarted in 24 seconds", Find<Label>("lblServiceStatus").Text);
         }
     }

@@ -23,12 +23,7 @@ namespace IxteNo.Tests
 
         public Chrony()
         {
-            string folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "stubs", "chrony.conf")))
-            {
-                folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-            }
-            chronyd = Process.Start(new ProcessStartInfo("chronyd", "-x -d -L 2 -f " + Path.Combine(folder, "stubs", "chrony.conf")) { UseShellExecute = false });
+            chronyd = Process.Start(new ProcessStartInfo("chronyd", "-x -d -L 2 -f " + ControlPanelTests.Stub("chrony.conf")) { UseShellExecute = false });
             Thread.Sleep(1000);
         }
 
