@@ -118,7 +118,7 @@ namespace IxteNo.Tests
             string[] ports = System.IO.Ports.SerialPort.GetPortNames().OrderBy(p => p, StringComparer.Ordinal).ToArray();
             Assert.Equal(ports, Find<ComboBox>("cmbSerialPorts").Items.Cast<string>());
 
-            PumpUntil(() => false, 500);
+            Pump(500);
             Assert.StartsWith(DateTime.Now.ToString("MM-dd-yyyy  HH:mm"), Find<Label>("lblPCtime").Text);
         }
 
@@ -272,41 +272,12 @@ namespace IxteNo.Tests
             Assert.Equal("IRIG-A (Modulated)", Find<ComboBox>("cmbTimecodeType").Text);
         }
 
-        static bool PumpUntil(Func<bool> done, int milliseconds = 10000)
+        static void Pump(int milliseconds)
         {
             DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
-            while (!done() && DateTime.Now < until)
+            while (DateTime.Now < until)
             {
                 Application.DoEvents();
-            }
-            return done();
-        }
-
-        [Fact]
-        public void HideGoesToTheTrayAndAClickOnTheIconRestores()
-        {
-            // Minimising needs a window manager and the icon a system tray: jwm has both.
-            Process wm = Process.Start(new ProcessStartInfo("jwm", "-f " + Stub("jwmrc")) { UseShellExecute = false });
-            try
-            {
-                PumpUntil(() => false, 1000);
-                NotifyIcon icon = (NotifyIcon)typeof(frmIxteNo).GetField("notifyIxteNo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-                LinkLabel hide = Find<LinkLabel>("linkHide");
-
-                Raise(hide, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(hide.Links[0]));
-                PumpUntil(() => false, 1000);
-                Assert.Equal(FormWindowState.Minimized, form.WindowState);
-                Assert.False(form.ShowInTaskbar);
-                Assert.True(icon.Visible);
-
-                // WindowState reads the window manager's state. Mono raises no Resize for a restore
-                // that the click handler asks for, so the form stays off the taskbar here.
-                Process.Start(new ProcessStartInfo("xdotool", "mousemove 12 12 click 1") { UseShellExecute = false });
-                Assert.True(PumpUntil(() => form.WindowState == FormWindowState.Normal));
-            }
-            finally
-            {
-                wm.Kill();
             }
         }
 
@@ -343,8 +314,52 @@ namespace IxteNo.Tests
 
             // After a serial source, a restart waits for a 25 second countdown.
             Assert.False(button.Enabled);
-            PumpUntil(() => false, 1500);
+            Pump(1500);
             Assert.Equal("Service can be restarted in 24 seconds", Find<Label>("lblServiceStatus").Text);
+        }
+    }
+
+    /// <summary>
+    /// Hide, in the control panel as its own program: minimising needs a window manager and the
+    /// tray icon a system tray, which jwm gives, its tray at the top left (stubs/jwmrc).
+    /// </summary>
+    public class HideTests
+    {
+        const string Window = "\"^GALNENIX Sync v2.0.2$\"";
+
+        static bool Xdotool(string arguments)
+        {
+            using (Process xdotool = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false }))
+            {
+                if (!xdotool.WaitForExit(10000))
+                {
+                    xdotool.Kill();
+                    return false;
+                }
+                return xdotool.ExitCode == 0;
+            }
+        }
+
+        [Fact]
+        public void HideGoesToTheTrayAndAClickOnTheIconRestores()
+        {
+            Process wm = Process.Start(new ProcessStartInfo("jwm", "-f " + ControlPanelTests.Stub("jwmrc")) { UseShellExecute = false });
+            Process panel = Process.Start(new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IxteNo.exe")) { UseShellExecute = false });
+            try
+            {
+                Assert.True(Xdotool("search --sync --onlyvisible --name " + Window));
+                Assert.True(Xdotool("search --sync --onlyvisible --name ^Hide$ mousemove --window %1 5 5 click 1"));
+                System.Threading.Thread.Sleep(1000);
+                Assert.False(Xdotool("search --onlyvisible --name " + Window));
+
+                Assert.True(Xdotool("mousemove 12 12 click 1"));
+                Assert.True(Xdotool("search --sync --onlyvisible --name " + Window));
+            }
+            finally
+            {
+                panel.Kill();
+                wm.Kill();
+            }
         }
     }
 }
