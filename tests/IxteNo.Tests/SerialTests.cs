@@ -82,7 +82,10 @@ namespace IxteNo.Tests
 
         static ServiceRun Run(Device device, int timeSource, Action<WorkerSettings> settings)
         {
-            return new ServiceRun(s => { s.TimeSource = timeSource; s.Comport = device.Port; s.UpdatePCfromSerial = true; settings(s); });
+            ServiceRun run = new ServiceRun(s => { s.TimeSource = timeSource; s.Comport = device.Port; s.UpdatePCfromSerial = true; settings(s); });
+            // What the device sends before the service has opened the port is discarded.
+            Assert.True(ServiceRun.WaitFor(() => run.Worker.Status != null, 3000));
+            return run;
         }
 
         /// <summary>
@@ -145,6 +148,8 @@ namespace IxteNo.Tests
                 device.Send("06-15-25  166:09:00:01 ");
                 device.Send("06/15/25  166:09:00:02");
                 device.Send("06-15-25  166:10:20:30");
+                // An update that comes while the service still sends the one before is lost.
+                Assert.True(ServiceRun.WaitFor(() => run.Messages().Count == 1, 2000));
                 device.Send("*  166 11:21:31  TZ=00");
                 device.Send(FormatD(Time, Time).Take(12).Concat(new byte[] { 0xfe }).ToArray());
                 device.Send(FormatD(Time.AddHours(2).AddSeconds(7), Time.AddHours(4).AddSeconds(9)));
@@ -188,11 +193,12 @@ namespace IxteNo.Tests
                 for (int i = 0; i < 6; i++)
                 {
                     device.Send(TcUsb(Time.AddSeconds(i), false));
+                    Assert.True(ServiceRun.WaitFor(() => run.Messages().Count == i + 1, 2000));
                 }
-                Assert.Equal(6, Times(run, 6).Count);
                 Assert.All(run.Messages(), m => Assert.Equal("0", m.Element("Locked").Value));
 
                 device.Send(TcUsb(Time.AddSeconds(10), true));
+                Assert.True(ServiceRun.WaitFor(() => run.Messages().Count == 7, 2000));
                 device.Send(TcUsb(Time.AddSeconds(10), true));
                 device.Send(TcUsb(Time.AddSeconds(10), false));
                 device.Send(TcUsb(Time.AddSeconds(10), false));
