@@ -150,12 +150,12 @@ namespace IxteNo
                         pipeServer.Dispose();
                         pipeServer = null;
                         pipeServer = new NamedPipeServerStream("ES_SYNC_PIPE", PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, TransmissionMode, PipeOptions.Asynchronous, 1000, 1000, _PipeSecurity);
-                        pipeServer.BeginWaitForConnection(this.PipeCallBack, null);
+                        pipeServer.BeginWaitForConnection(this.PipeConnected, null);
                         _Status = STATUS_WAITING_FOR_CONNECTION;
                     }
                     else if (_Status == STATUS_INITIALIZE)
                     {
-                        pipeServer.BeginWaitForConnection(this.PipeCallBack, null);
+                        pipeServer.BeginWaitForConnection(this.PipeConnected, null);
                         _Status = STATUS_WAITING_FOR_CONNECTION;
                     }
                 }
@@ -165,6 +165,23 @@ namespace IxteNo
             // exception handlers.
             pipeServer.Dispose();
             pipeServer = null;
+        }
+
+        /// <summary>
+        /// Off Windows, a client that is already waiting is called back at once on PipeMain's own
+        /// thread, which would then stay in PipeCallBack's send loop and never see RequestStop; such
+        /// a callback goes to a pool thread, where Windows always makes it.
+        /// </summary>
+        private void PipeConnected(IAsyncResult ar)
+        {
+            if (ar.CompletedSynchronously)
+            {
+                ThreadPool.QueueUserWorkItem(state => PipeCallBack(ar));
+            }
+            else
+            {
+                PipeCallBack(ar);
+            }
         }
 
         private void PipeCallBack(IAsyncResult ar)

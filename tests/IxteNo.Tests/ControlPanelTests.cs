@@ -340,6 +340,15 @@ namespace IxteNo.Tests
             }
         }
 
+        /// <summary>
+        /// Runs xdotool again until it succeeds, for up to ten seconds: a search fails at once on a
+        /// window that goes away while it looks (BadWindow).
+        /// </summary>
+        static bool XdotoolSucceeds(string arguments)
+        {
+            return ServiceRun.WaitFor(() => Xdotool(arguments), 10000);
+        }
+
         [Fact]
         public void HideGoesToTheTrayAndAClickOnTheIconRestores()
         {
@@ -347,13 +356,13 @@ namespace IxteNo.Tests
             Process panel = Process.Start(new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IxteNo.exe")) { UseShellExecute = false });
             try
             {
-                Assert.True(Xdotool("search --sync --onlyvisible --name " + Window));
-                Assert.True(Xdotool("search --sync --onlyvisible --name ^Hide$ mousemove --window %1 5 5 click 1"));
+                Assert.True(XdotoolSucceeds("search --sync --onlyvisible --name " + Window));
+                Assert.True(XdotoolSucceeds("search --sync --onlyvisible --name ^Hide$ mousemove --window %1 5 5 click 1"));
                 System.Threading.Thread.Sleep(1000);
                 Assert.False(Xdotool("search --onlyvisible --name " + Window));
 
                 Assert.True(Xdotool("mousemove 12 12 click 1"));
-                Assert.True(Xdotool("search --sync --onlyvisible --name " + Window));
+                Assert.True(XdotoolSucceeds("search --sync --onlyvisible --name " + Window));
             }
             finally
             {
