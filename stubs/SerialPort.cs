@@ -1,17 +1,29 @@
 // Stand-in for System.IO.Ports.SerialPort, compiled into the service only off Windows, where
 // Mono's SerialPort can neither open a pty nor raise DataReceived. It opens PortName as a file
 // (a pty end here), a reader thread buffers what arrives and raises DataReceived, and Write
-// writes through. Baud rate, parity and stop bits are kept but mean nothing on a pty.
+// writes through. As a real port's driver does, Open and DiscardInBuffer drop what is waiting at
+// the port (tcflush), so nothing sent while the port was closed is received. Baud rate, parity
+// and stop bits are kept but mean nothing on a pty.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace IxteNo
 {
     public class SerialPort : IDisposable
     {
+        private const int TCIFLUSH = 0;
+        private const int FIONREAD = 0x541B;
+
+        [DllImport("libc")]
+        private static extern int tcflush(int fd, int queueSelector);
+
+        [DllImport("libc")]
+        private static extern int ioctl(int fd, int request, out int count);
+
         private FileStream _input;
         private FileStream _output;
         private readonly List<byte> _received = new List<byte>();
@@ -44,27 +56,47 @@ namespace IxteNo
         {
             _input = new FileStream(PortName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
             _output = new FileStream(PortName, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
+            Flush(_input);
             new Thread(Receive) { IsBackground = true }.Start(_input);
         }
 
+        private static void Flush(FileStream port)
+        {
+            tcflush((int)port.SafeFileHandle.DangerousGetHandle(), TCIFLUSH);
+        }
+
+        /// <summary>
+        /// Reads only what is waiting at the port, inside the lock that DiscardInBuffer takes, so
+        /// no byte read before a discard is added after it.
+        /// </summary>
         private void Receive(object input)
         {
+            FileStream port = (FileStream)input;
+            int fd = (int)port.SafeFileHandle.DangerousGetHandle();
             byte[] buffer = new byte[256];
             try
             {
-                int count;
-                while ((count = ((FileStream)input).Read(buffer, 0, buffer.Length)) > 0)
+                while (input == _input)
                 {
+                    int waiting, count = 0;
                     lock (_received)
                     {
-                        for (int i = 0; i < count; i++)
+                        if (ioctl(fd, FIONREAD, out waiting) == 0 && waiting > 0)
                         {
-                            _received.Add(buffer[i]);
+                            count = port.Read(buffer, 0, Math.Min(waiting, buffer.Length));
+                            for (int i = 0; i < count; i++)
+                            {
+                                _received.Add(buffer[i]);
+                            }
                         }
                     }
                     // The receiver reads BytesToRead and ignores the event arguments.
                     SerialDataReceivedEventHandler handler = DataReceived;
-                    if (handler != null && input == _input)
+                    if (count == 0)
+                    {
+                        Thread.Sleep(10);
+                    }
+                    else if (handler != null && input == _input)
                     {
                         handler(this, null);
                     }
@@ -97,6 +129,7 @@ namespace IxteNo
         {
             lock (_received)
             {
+                Flush(_input);
                 _received.Clear();
             }
         }

@@ -129,6 +129,12 @@ namespace IxteNo
                         string taskError = e.Message;
                     }
                 }
+                else
+                {
+                    // 0 chars is the end of the stream: the service closed its end, which under
+                    // Mono leaves IsConnected true.
+                    break;
+                }
             }
             pipeClient.Close();
             pipeClient.Dispose();

@@ -317,6 +317,19 @@ namespace IxteNo.Tests
             Pump(1500);
             Assert.Equal("Service can be restarted in 24 seconds", Find<Label>("lblServiceStatus").Text);
         }
+
+        [Fact]
+        public void ServiceStoppedFromOutsideThePanelShowsAsStopped()
+        {
+            Button button = Find<Button>("btnServiceControl");
+            button.PerformClick();
+            Assert.Equal("Stop Service", button.Text);
+
+            string pid = File.ReadAllText(Path.Combine(Path.GetTempPath(), "IxteNo.lock")).Trim();
+            Process.Start(new ProcessStartInfo("kill", "-TERM " + pid) { UseShellExecute = false }).WaitForExit();
+            Assert.True(ServiceRun.WaitFor(() => { Application.DoEvents(); return Find<Label>("lblServiceStatus").Text == "Service is stopped"; }, 10000));
+            Assert.Equal("Start Service", button.Text);
+        }
     }
 
     /// <summary>
