@@ -104,7 +104,7 @@ namespace IxteNo
             }
             catch (Exception)
             {
-                // The port was closed or the other end went away.
+                // The port was closed while it was read.
             }
         }
 
