@@ -144,12 +144,13 @@ namespace IxteNo
         }
         private void OnTimeCodeReceived(ServiceInfo si)
         {
-            // Throws if no handler is attached, since the event is invoked without a null check.
-            ServiceInfoReceived(this, new ServiceInfoEventArgs(si));
+            // The thread starts in the constructor, before the caller can attach a handler, so a
+            // message that comes first is dropped.
+            ServiceInfoReceived?.Invoke(this, new ServiceInfoEventArgs(si));
         }
         private void OnPipeBroken()
         {
-            PipeBroken(this);
+            PipeBroken?.Invoke(this);
         }        
     }
 }

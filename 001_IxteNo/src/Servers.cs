@@ -143,11 +143,12 @@ namespace IxteNo
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(List<Server>));
-                TextWriter WriteFileStream = new StreamWriter(FileName);
-                // Only the list is written, so this type's own fields and constants never reach
-                // the file.
-                serializer.Serialize(WriteFileStream, _servers);
-                WriteFileStream.Close();
+                using (TextWriter WriteFileStream = new StreamWriter(FileName))
+                {
+                    // Only the list is written, so this type's own fields and constants never
+                    // reach the file.
+                    serializer.Serialize(WriteFileStream, _servers);
+                }
             }
             catch (Exception)
             {
@@ -168,14 +169,19 @@ namespace IxteNo
                 try
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(List<Server>));
-                    TextReader ReadFileStream = new StreamReader(FileName);
-                    // On success the loaded list replaces the current one, including whatever
-                    // Position values the file holds.
-                    _servers = (List<Server>)serializer.Deserialize(ReadFileStream);
-                    ReadFileStream.Close();
+                    using (TextReader ReadFileStream = new StreamReader(FileName))
+                    {
+                        // On success the loaded list replaces the current one, including whatever
+                        // Position values the file holds.
+                        _servers = (List<Server>)serializer.Deserialize(ReadFileStream);
+                    }
                 }
                 catch (FileNotFoundException)
                 {
+                }
+                catch (InvalidOperationException)
+                {
+                    // An empty or damaged file leaves the list as it was.
                 }
             }
             else
@@ -199,14 +205,18 @@ namespace IxteNo
             }
         }
         /// <summary>
-        /// As with UpdateServer, an out-of-range index is ignored; remaining Position values are
-        /// not renumbered, so gaps can appear.
+        /// As with UpdateServer, an out-of-range index is ignored; the remaining servers are
+        /// renumbered, so each Position stays its list index.
         /// </summary>
         public void RemoveServer(int index)
         {
             if (_servers.Count > index)
             {
                 _servers.RemoveAt(index);
+                for (int i = index; i < _servers.Count; i++)
+                {
+                    _servers[i].Position = i;
+                }
             }
         }
     }

@@ -45,10 +45,14 @@ namespace IxteNo
                 ReadSettingsFromFile();
 
                 PopulateServers();
-                // Index 0 is set first so the combo holds a valid selection even if the stored
-                // Frequency is out of range and the next line throws.
                 cmdFrequency.SelectedIndex = 0;
                 chkUpdatePCfromNTP.Checked = _settings.UpdatePCfromNTP;
+                // A stored Frequency outside the list would make SelectedIndex throw, so it is
+                // reset to the first choice, as the model and time zone are below.
+                if (_settings.Frequency < 0 || _settings.Frequency >= cmdFrequency.Items.Count)
+                {
+                    _settings.Frequency = 0;
+                }
                 cmdFrequency.SelectedIndex = _settings.Frequency;
 
                 chkUpdatePCserial.Checked = _settings.UpdatePCfromSerial;
@@ -56,15 +60,14 @@ namespace IxteNo
                 chkErrorDetect.Checked = _settings.ErrorDetect;
                 chkYearInTimeCode.Checked = _settings.YearInTimecode;
 
-                // Only three models are listed (indexes 0 to 2), so a larger stored value is reset
-                // to the first model rather than making SelectedIndex throw. A negative value is
-                // not caught here.
-                if (_settings.ModelNumber > 2)
+                // Only three models are listed (indexes 0 to 2), so a larger or negative stored
+                // value is reset to the first model rather than making SelectedIndex throw.
+                if (_settings.ModelNumber > 2 || _settings.ModelNumber < 0)
                 {
                     _settings.ModelNumber = 0;
                 }
                 cmbModelNumber.SelectedIndex = _settings.ModelNumber;
-                if (_settings.LocalOrUTC >= cmbLocalOrUTC.Items.Count)
+                if (_settings.LocalOrUTC < 0 || _settings.LocalOrUTC >= cmbLocalOrUTC.Items.Count)
                 {
                     _settings.LocalOrUTC = 0;
                 }
@@ -575,11 +578,10 @@ namespace IxteNo
                try
                {
                    XmlSerializer mySerializer = new XmlSerializer(typeof(Settings));
-                   // If Serialize throws, the stream is not closed and the file can stay open
-                   // until it is collected.
-                   TextWriter WriteFileStream = new StreamWriter(_myFilePath);
-                   mySerializer.Serialize(WriteFileStream, _settings);
-                   WriteFileStream.Close();
+                   using (TextWriter WriteFileStream = new StreamWriter(_myFilePath))
+                   {
+                       mySerializer.Serialize(WriteFileStream, _settings);
+                   }
 
                }
                catch (Exception)
@@ -609,9 +611,10 @@ namespace IxteNo
                 try
                 {
                     XmlSerializer mySerializer = new XmlSerializer(typeof(Settings));
-                    TextReader ReadFileStream = new StreamReader(_myFilePath);
-                    _settings = (Settings)mySerializer.Deserialize(ReadFileStream);
-                    ReadFileStream.Close();
+                    using (TextReader ReadFileStream = new StreamReader(_myFilePath))
+                    {
+                        _settings = (Settings)mySerializer.Deserialize(ReadFileStream);
+                    }
 
                 }
                 catch (Exception)

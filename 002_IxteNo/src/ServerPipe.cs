@@ -186,11 +186,14 @@ namespace IxteNo
 
         private void PipeCallBack(IAsyncResult ar)
         {
+            // PipeMain replaces the field once the client leaves and nulls it at stop, so the
+            // callback keeps to the instance it serves.
+            NamedPipeServerStream pipe = pipeServer;
             try
             {
                 // Disposing or replacing the pipe during a pending wait surfaces here as these
                 // exceptions, which simply end the callback.
-                pipeServer.EndWaitForConnection(ar);
+                pipe.EndWaitForConnection(ar);
             }
             catch (OperationCanceledException)
             {
@@ -205,7 +208,7 @@ namespace IxteNo
                 return;
             }
 
-            if (pipeServer.IsConnected)
+            if (pipe.IsConnected)
             {
                 // Set before the send loop so that once the client disconnects, PipeMain recreates
                 // the pipe instead of waiting on the old one.
@@ -214,10 +217,10 @@ namespace IxteNo
                 {
                     
                     //Read Server
-                    using (StreamReader readServer = new StreamReader(pipeServer))
+                    using (StreamReader readServer = new StreamReader(pipe))
                     {
                         // Write
-                        using (StreamWriter sw = new StreamWriter(pipeServer))
+                        using (StreamWriter sw = new StreamWriter(pipe))
                         {
                             // Each update must reach the client at once, since message mode sends
                             // whatever each write flushes.
@@ -225,23 +228,25 @@ namespace IxteNo
 
                             // This loop runs on the callback thread and is the only place updates
                             // are written; the 10 ms sleep sets how fast a pending flag is seen.
-                            while (pipeServer != null && pipeServer.IsConnected)
+                            while (pipe.IsConnected)
                             {
+                                // Each flag is cleared before the info is read, so an update
+                                // that comes meanwhile sets it again and is sent next.
                                 if (_SendTime)
                                 {
+                                    _SendTime = false;
                                     XmlSerializer xSer = new XmlSerializer(typeof(ServiceInfo));
                                     StringWriter strWriter = new StringWriter();
                                     xSer.Serialize(strWriter, _serviceInfo);
-                                    _SendTime = false;
                                     sw.Write(strWriter.ToString());
                                 }
 
                                 if (_SendStatus)
                                 {
+                                    _SendStatus = false;
                                     XmlSerializer xSer = new XmlSerializer(typeof(ServiceInfo));
                                     StringWriter strWriter = new StringWriter();
                                     xSer.Serialize(strWriter, _serviceInfo);
-                                    _SendStatus = false;
                                     sw.Write(strWriter.ToString());
                                 }
                                 Thread.Sleep(10);
@@ -251,7 +256,7 @@ namespace IxteNo
                 }
                 catch (IOException)
                 {
-                    pipeServer.Dispose();
+                    pipe.Dispose();
                 }
                 catch (ObjectDisposedException)
                 {

@@ -142,9 +142,10 @@ namespace IxteNo
                 try
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(List<Server>));
-                    TextWriter writer = new StreamWriter(fullpath);
-                    serializer.Serialize(writer, _servers);
-                    writer.Close();
+                    using (TextWriter writer = new StreamWriter(fullpath))
+                    {
+                        serializer.Serialize(writer, _servers);
+                    }
                 }
                 catch (Exception)
                 {
@@ -170,15 +171,20 @@ namespace IxteNo
                 try
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(List<Server>));
-                    TextReader reader = new StreamReader(fullpath);
-                    // A successful read replaces the whole in-memory list, including the Position
-                    // values stored in the file.
-                    _servers = (List<Server>)serializer.Deserialize(reader);
-                    reader.Close();
+                    using (TextReader reader = new StreamReader(fullpath))
+                    {
+                        // A successful read replaces the whole in-memory list, including the
+                        // Position values stored in the file.
+                        _servers = (List<Server>)serializer.Deserialize(reader);
+                    }
                 }
 
                 catch (FileNotFoundException)
                 {
+                }
+                catch (InvalidOperationException)
+                {
+                    // An empty or damaged file leaves the list as it was.
                 }
             }
             else
@@ -212,6 +218,11 @@ namespace IxteNo
             if (_servers.Count > index)
             {
                 _servers.RemoveAt(index);
+                // The servers after it move up one place, and their Positions with them.
+                for (int i = index; i < _servers.Count; i++)
+                {
+                    _servers[i].Position = i;
+                }
             }
         }
     }

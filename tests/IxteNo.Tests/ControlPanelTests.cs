@@ -260,7 +260,7 @@ namespace IxteNo.Tests
         }
 
         [Fact]
-        public void SavedTimecodeTypeOfAnotherModelFallsBackToTheFirstInput()
+        public void SavedChoicesOutOfRangeFallBackToTheFirstAndAnEmptyServersFileGivesNoServers()
         {
             Find<ComboBox>("cmbModelNumber").SelectedIndex = 2;
             Find<Button>("btnApply").PerformClick();
@@ -270,6 +270,18 @@ namespace IxteNo.Tests
             form.Dispose();
             form = Open();
             Assert.Equal("IRIG-A (Modulated)", Find<ComboBox>("cmbTimecodeType").Text);
+
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<Frequency>1<", "<Frequency>7<").Replace("<ModelNumber>2<", "<ModelNumber>-2<"));
+            File.WriteAllText(Path.Combine(Folder, "servers.xml"), "");
+            form.Dispose();
+            form = Open();
+            Assert.Equal(0, Find<ComboBox>("cmdFrequency").SelectedIndex);
+            Assert.Equal(0, Find<ComboBox>("cmbModelNumber").SelectedIndex);
+            Assert.Empty(Servers());
+            // The form has finished loading, so a change is saved.
+            Find<CheckBox>("chkUpdatePCfromNTP").Checked = true;
+            Find<Button>("btnApply").PerformClick();
+            Assert.Equal("true", XElement.Load(file).Element("UpdatePCfromNTP").Value);
         }
 
         static void Pump(int milliseconds)

@@ -53,7 +53,8 @@ namespace IxteNo.Tests
         [Fact]
         public void NtpModeSetsTheClockFromTheFirstServerThatCanBeAsked()
         {
-            using (ServiceRun run = NtpMode(true, "nonexistent.invalid:123", "127.0.0.1:70000", "127.0.0.1:" + Chrony.Port, "127.0.0.2:123"))
+            // 255.255.255.255 is a server that a request cannot be sent to.
+            using (ServiceRun run = NtpMode(true, "nonexistent.invalid:123", "127.0.0.1:70000", "255.255.255.255:123", "127.0.0.1:" + Chrony.Port, "127.0.0.2:123"))
             {
                 Assert.True(ServiceRun.WaitFor(() => run.ClockLines().Length > 0, 10000));
                 string line = run.ClockLines()[0];
@@ -121,7 +122,7 @@ namespace IxteNo.Tests
         }
 
         [Fact]
-        public void RepliesFromAnotherSenderForAnotherRequestOrUnsynchronisedAreIgnored()
+        public void RepliesFromAnotherSenderForAnotherRequestOrUnsynchronisedAreIgnoredAndALostOneHoldsUpNone()
         {
             using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             using (UdpClient other = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
@@ -129,9 +130,13 @@ namespace IxteNo.Tests
             {
                 Thread.Sleep(500);
                 IPEndPoint client;
-                foreach (string fault in new[] { "sender", "origin", "leap indicator 3", "mode 3" })
+                foreach (string fault in new[] { "lost", "sender", "origin", "leap indicator 3", "mode 3" })
                 {
                     byte[] reply = Reply(Request(run.Worker, server, out client), DateTime.UtcNow);
+                    if (fault == "lost")
+                    {
+                        continue;
+                    }
                     if (fault == "origin")
                     {
                         reply[31] ^= 1;
@@ -154,6 +159,22 @@ namespace IxteNo.Tests
             }
         }
 
+        [Fact]
+        public void StartNtpWhileTheThreadRunsStartsNoSecondOne()
+        {
+            using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            using (ServiceRun run = NtpMode(false))
+            {
+                Thread.Sleep(500);
+                IPEndPoint before, after;
+                Request(run.Worker, server, out before);
+                run.Worker.StartNTP();
+                Thread.Sleep(500);
+                Request(run.Worker, server, out after);
+                Assert.Equal(before, after);
+            }
+        }
+
         [Theory]
         [InlineData(0, 60)]
         [InlineData(1, 300)]
@@ -166,6 +187,25 @@ namespace IxteNo.Tests
         public void FrequencyCodesGiveTheSecondsBetweenUpdates(int frequency, int seconds)
         {
             Assert.Equal(seconds, new Worker().GetSecondsBetweenUpdate(frequency));
+        }
+
+        [Fact]
+        public void AServerMovedUpAfterRemovalsLandsOnePlaceUp()
+        {
+            var servers = new Worker().Servers;
+            while (servers.ServerCount > 0)
+            {
+                servers.RemoveServer(0);
+            }
+            foreach (string address in new[] { "a", "b", "c", "d" })
+            {
+                servers.AddServer(address, 123);
+            }
+            servers.RemoveServer(0);
+            servers.RemoveServer(0);
+            servers.AddServer("e", 123);
+            Assert.Equal(1, servers.UpdatePosition(2, 0));
+            Assert.Equal(new[] { "c", "e", "d" }, Enumerable.Range(0, 3).Select(i => servers.GetServer(i).Address));
         }
 
         [Fact]

@@ -135,6 +135,10 @@ namespace IxteNo.Tests
                 Assert.Equal("3", run.Messages().Last().Element("Mode").Value);
                 Assert.True(ServiceRun.WaitFor(() => run.ClockLines().Length == 1, 2000));
                 Assert.Equal("SetLocalTime 2025-06-15 10:20:34.700", run.ClockLines()[0]);
+
+                // The reader is running, so no second one opens the port and sends the setup byte.
+                run.Worker.StartSerial(device.Port);
+                Assert.Equal(-1, device.Received());
             }
         }
 

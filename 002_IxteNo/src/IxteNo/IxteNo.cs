@@ -145,6 +145,9 @@ namespace IxteNo.IxteNo
         {
             StopNTP();
             StopSerial();
+            // The threads may be sending to the pipe, so they are let end before it goes.
+            threadNTP?.Join();
+            threadSerial?.Join();
             _serverPipe.Dispose();
             _serverPipe = null;
         }
@@ -172,11 +175,15 @@ namespace IxteNo.IxteNo
         /// </summary>
         public void StartNTP()
         {
-            // A thread that is sleeping shows WaitSleepJoin rather than Running, so this check may
-            // start a second thread.
-            if (threadNTP == null || threadNTP.ThreadState != System.Threading.ThreadState.Running)
+            // A running thread spends most of its time asleep, so IsAlive is asked rather than
+            // ThreadState; one that was told to stop but has not yet woken is kept running.
+            if (threadNTP == null || !threadNTP.IsAlive)
             {
                 StartNTPthread();
+            }
+            else
+            {
+                _NTPclientRunning = true;
             }
         }
 
@@ -272,8 +279,7 @@ namespace IxteNo.IxteNo
         public bool GetNTPtime(string Server, int Port)
         {
             byte[] sendData = new byte[48];
-            // A fresh buffer each call, so a late callback for an older request keeps reading its
-            // own array.
+            // A fresh buffer each call; each receive hands its own buffer to its callback.
             _receiveData = new byte[1024];
             // Set version and client mode in first data byte
             sendData[0] = 0x0B;
@@ -315,14 +321,16 @@ namespace IxteNo.IxteNo
             Array.Copy(localTime, 0, sendData, 40, 8);
             _requestTimestamp = localTime;
 
-            _socket.SendTo(sendData, _destinationEndPoint);
-
             try
             {
+                // A request that cannot be sent, e.g. with the network down, lets the caller try
+                // the next server.
+                _socket.SendTo(sendData, _destinationEndPoint);
+
                 // The request is sent before the receive is posted; the reply is buffered by the
                 // socket until it is read. Only the first 256 bytes of the 1024-byte buffer are
                 // used.
-                _socket.BeginReceiveFrom(_receiveData, 0, 256, SocketFlags.None, ref _destinationEndPoint, new AsyncCallback(ReceiveData), _socket);
+                _socket.BeginReceiveFrom(_receiveData, 0, 256, SocketFlags.None, ref _destinationEndPoint, new AsyncCallback(ReceiveData), Tuple.Create(_socket, _receiveData));
             }
             catch (SocketException)
             {
@@ -346,13 +354,16 @@ namespace IxteNo.IxteNo
 
                 getLocalNTPtime(ref destTime);
 
-                Socket remote = (Socket)iar.AsyncState;
+                Tuple<Socket, byte[]> state = (Tuple<Socket, byte[]>)iar.AsyncState;
+                Socket remote = state.Item1;
 
-                // Shared fields are copied to locals at once, because a later GetNTPtime call
-                // replaces them.
+                // The reply is in the buffer this receive was posted with. After a lost reply it
+                // answers a later request than the one this receive was posted for, so it is
+                // matched against the latest server and timestamp, copied at once because a later
+                // GetNTPtime call replaces them.
                 IPEndPoint server = _destIPendPoint;
                 byte[] requestTimestamp = _requestTimestamp;
-                byte[] receiveData = _receiveData;
+                byte[] receiveData = state.Item2;
                 EndPoint sender = new IPEndPoint(IPAddress.Any, 0);
 
                 int recv = remote.EndReceiveFrom(iar, ref sender);
@@ -395,10 +406,10 @@ namespace IxteNo.IxteNo
                 ulong destTime = getTotalMilliSecondsFromNTP(DestinationTime, 0);
 
                 // Half of the round trip less the server's processing time. All operands are
-                // unsigned, so if the server's receive stamp is later than its transmit stamp, or
+                // unsigned, so if the server's transmit stamp is earlier than its receive stamp, or
                 // the clocks disagree, the subtraction wraps and the cast keeps only the low 32
                 // bits.
-                uint delay = (uint)((destTime - originTimestamp - (receiveTimestamp - transmitTimestamp)) / 2);
+                uint delay = (uint)((destTime - originTimestamp - (transmitTimestamp - receiveTimestamp)) / 2);
 
                 SystemTime NTPtime = new SystemTime();
 
@@ -783,9 +794,10 @@ namespace IxteNo.IxteNo
                 try
                 {
                     XmlSerializer s = new XmlSerializer(typeof(Settings));
-                    TextWriter w = new StreamWriter(fileSettingsName);
-                    s.Serialize(w, _settings);
-                    w.Close();
+                    using (TextWriter w = new StreamWriter(fileSettingsName))
+                    {
+                        s.Serialize(w, _settings);
+                    }
                 }
                 catch (Exception e)
                 {
@@ -815,10 +827,11 @@ namespace IxteNo.IxteNo
                 try
                 {
                     XmlSerializer s = new XmlSerializer(typeof(Settings));
-                    TextReader r = new StreamReader(fileSettingsName);
-                    // On a deserialise error the earlier Settings object is kept.
-                    _settings = (Settings)s.Deserialize(r);
-                    r.Close();
+                    using (TextReader r = new StreamReader(fileSettingsName))
+                    {
+                        // On a deserialise error the earlier Settings object is kept.
+                        _settings = (Settings)s.Deserialize(r);
+                    }
                 }
                 catch (Exception e)
                 {
@@ -839,10 +852,15 @@ namespace IxteNo.IxteNo
         /// <param name="Comport">The COM port name</param>
         public void StartSerial(string Comport)
         {
-            if (threadSerial == null || threadSerial.ThreadState != System.Threading.ThreadState.Running)
+            // As in StartNTP: a running thread is mostly asleep, and one told to stop is kept.
+            if (threadSerial == null || !threadSerial.IsAlive)
             {
                 _settings.Comport = Comport;
                 StartSerialThread();
+            }
+            else
+            {
+                _serialRunning = true;
             }
         }
 
@@ -982,8 +1000,8 @@ namespace IxteNo.IxteNo
                                 {
                                     SetTimeWithAsc(ref _sysTimeSerialLocal);
                                     _serviceInfo.SerialTime = _sysTimeSerialLocal;
-                                    _serverPipe.SendTime(ref _serviceInfo);
                                     _serviceInfo.Locked = 1;
+                                    _serverPipe.SendTime(ref _serviceInfo);
                                     SerPort.DiscardInBuffer();
                                 }
                             }
@@ -1066,8 +1084,8 @@ namespace IxteNo.IxteNo
                                 {
                                     LogMessage("Not Locked Receive");
                                     _serviceInfo.InfoType = 0;
-                                    _serverPipe.SendTime(ref _serviceInfo);
                                     _serviceInfo.Locked = lockStatus;
+                                    _serverPipe.SendTime(ref _serviceInfo);
                                 }
                                 _locked = lockStatus;
                             }
