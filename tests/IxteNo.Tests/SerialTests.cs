@@ -152,7 +152,7 @@ namespace IxteNo.Tests
                 device.Send("06-15-25  166:09:00:01 ");
                 device.Send("06/15/25  166:09:00:02");
                 device.Send("06-15-25  166:10:20:30");
-                // An update that comes while the service still sends the one before is lost.
+                // An update that comes before the one before it is sent replaces it.
                 Assert.True(ServiceRun.WaitFor(() => run.Messages().Count == 1, 2000));
                 device.Send("*  166 11:21:31  TZ=00");
                 device.Send(FormatD(Time, Time).Take(12).Concat(new byte[] { 0xfe }).ToArray());
