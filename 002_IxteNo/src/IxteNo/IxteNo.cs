@@ -145,9 +145,6 @@ namespace IxteNo.IxteNo
         {
             StopNTP();
             StopSerial();
-            // The threads may be sending to the pipe, so they are let end before it goes.
-            threadNTP?.Join();
-            threadSerial?.Join();
             _serverPipe.Dispose();
             _serverPipe = null;
         }
