@@ -44,7 +44,7 @@ namespace IxteNo
             bool PipeIsConnected = false;
 
 
-            pipeClient = pipeClient = new
+            pipeClient = new
             NamedPipeClientStream(".", "ES_SYNC_PIPE", PipeDirection.InOut, PipeOptions.None, TokenImpersonationLevel.Impersonation);
             sw = new System.IO.StreamWriter(pipeClient);
             sr = new System.IO.StreamReader(pipeClient);
@@ -124,9 +124,8 @@ namespace IxteNo
                         // must marshal to the UI thread.
                         OnTimeCodeReceived(si);
                     }
-                    catch (InvalidOperationException e)
+                    catch (InvalidOperationException)
                     {
-                        string taskError = e.Message;
                     }
                 }
                 else

@@ -40,8 +40,7 @@ namespace IxteNo
         {
             // The new server's Position is the current count, so it lands after every existing
             // entry, e.g. a third server gets Position 2.
-            int Count = _servers.Count;
-            _servers.Add(new Server(Server, Port, Count));
+            _servers.Add(new Server(Server, Port, _servers.Count));
         }
         /// <summary>
         /// Returns the number of servers in the list
@@ -194,10 +193,8 @@ namespace IxteNo
                 // always added on first run.
                 if (_servers.Count == 0)
                 {
-                    Server myServer0 = new Server("time.nist.gov", 123, 0);
-                    Server myServer1 = new Server("time-nw.nist.gov", 123, 1);
-                    _servers.Add(myServer0);
-                    _servers.Add(myServer1);
+                    _servers.Add(new Server("time.nist.gov", 123, 0));
+                    _servers.Add(new Server("time-nw.nist.gov", 123, 1));
                 }
                 // Saving at once means the next start reads the defaults from the file instead of
                 // taking this branch again.

@@ -50,10 +50,7 @@ namespace IxteNo
         private bool _yearInTimecode = true;
 
         private int _timeSource = TIME_SOURCE_SERIAL;
-        /// <summary>
-        /// This reuses FREQUENCY_1_MINUTE only for its value 0; it does not relate to frequency.
-        /// </summary>
-        private int _localOrUTC = FREQUENCY_1_MINUTE;
+        private int _localOrUTC = 0;
 
         private bool _errorDetect = false;
         private bool _errorCorrect = false;

@@ -130,9 +130,7 @@ namespace IxteNo
             // here; range is not checked, so "0" or "70000" are accepted.
             try
             {
-                int port = Convert.ToInt32(txtPort.Text);
-
-                _port = port;
+                _port = Convert.ToInt32(txtPort.Text);
             }
             catch (Exception)
             {

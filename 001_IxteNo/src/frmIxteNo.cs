@@ -155,11 +155,9 @@ namespace IxteNo
             string[] sc = GetSerialPorts();
             if(sc.GetLength(0) > 0)
             {
-                string s;
                 foreach(string str in sc)
                 {
-                  s = str;
-                  cmbSerialPorts.Items.Add(s);
+                  cmbSerialPorts.Items.Add(str);
                 }
             }                
         }
@@ -199,11 +197,10 @@ namespace IxteNo
         private void btnUp_Click(object sender, EventArgs e)
         {
             int newIndex;
-            // Index 0 is excluded since the top server cannot move up. The 0 passed on is taken as
-            // the up direction, as in btnDown_Click's 1 for down.
+            // Index 0 is excluded since the top server cannot move up.
             if (lstServer.SelectedIndex > 0 && lstServer.SelectedIndex < lstServer.Items.Count)
             {
-                newIndex = _servers.UpdatePosition(lstServer.SelectedIndex, 0);
+                newIndex = _servers.UpdatePosition(lstServer.SelectedIndex, Servers.POSITION_MOVE_UP);
                 // PopulateServers resets the selection to 0, so the moved item is selected again
                 // afterwards.
                 PopulateServers();
@@ -218,7 +215,7 @@ namespace IxteNo
             // Centres the dialog over this form: with a 411 wide form and a 200 wide dialog the
             // left edge is Left + 105.
             System.Drawing.Point newPoint = new System.Drawing.Point(this.Left + ((this.Width - frmAES.Width) / 2), this.Top + ((this.Height - frmAES.Height) / 2));
-            frmAES.Mode = 1;
+            frmAES.Mode = frmAddEditServer.MODE_ADD;
             frmAES.SetPosition(newPoint);
 
             frmAES.ShowDialog(this);
@@ -247,7 +244,7 @@ namespace IxteNo
                 frmAddEditServer frmAES = new frmAddEditServer(currentServer);
 
                 System.Drawing.Point newPoint = new System.Drawing.Point(this.Left + ((this.Width - frmAES.Width) / 2), this.Top + ((this.Height - frmAES.Height) / 2));
-                frmAES.Mode = 0;
+                frmAES.Mode = frmAddEditServer.MODE_EDIT;
                 frmAES.SetPosition(newPoint);
 
                 frmAES.ShowDialog(this);
@@ -284,7 +281,7 @@ namespace IxteNo
             int newIndex;
             if (lstServer.SelectedIndex >= 0 && lstServer.SelectedIndex < lstServer.Items.Count)
             {
-                newIndex = _servers.UpdatePosition(lstServer.SelectedIndex, 1);                
+                newIndex = _servers.UpdatePosition(lstServer.SelectedIndex, Servers.POSITION_MOVE_DOWN);                
                 PopulateServers();
                 lstServer.SelectedIndex = newIndex;
 
@@ -398,8 +395,7 @@ namespace IxteNo
 
         private void DisplayComputerClockTime()
         {
-            DateTime time = new DateTime();
-            time = DateTime.Now;
+            DateTime time = DateTime.Now;
 
             lblPCtime.Text = time.Month.ToString("D2");
             lblPCtime.Text += "-";
