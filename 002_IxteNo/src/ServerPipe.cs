@@ -13,8 +13,8 @@ namespace IxteNo
     {
         private static int numThreads = 4;
         PipeSecurity pipeSecurity;
-        Thread[] _Threads = new Thread[4];
-        PipeWorkerObject[] _PipeWorkers = new PipeWorkerObject[4];
+        Thread[] _Threads = new Thread[numThreads];
+        PipeWorkerObject[] _PipeWorkers = new PipeWorkerObject[numThreads];
 
         public ServerPipe()
         {

@@ -30,8 +30,7 @@ namespace IxteNo
         {
             // The new server's Position is the count before adding, which puts it at the end. For
             // example, with two servers it gets Position 2.
-            int _size = _servers.Count;
-            _servers.Add(new Server(server, Port, _size));
+            _servers.Add(new Server(server, Port, _servers.Count));
         }
 
         /// <summary>
@@ -197,10 +196,8 @@ namespace IxteNo
                 // servers on port 123 at positions 0 and 1.
                 if (_servers.Count == 0)
                 {
-                    Server _default1 = new Server("time.nist.gov", 123, 0);
-                    Server _default2 = new Server("time-nw.nist.gov", 123, 1);
-                    _servers.Add(_default1);
-                    _servers.Add(_default2);
+                    _servers.Add(new Server("time.nist.gov", 123, 0));
+                    _servers.Add(new Server("time-nw.nist.gov", 123, 1));
                 }
 
                 SaveServersToFile();

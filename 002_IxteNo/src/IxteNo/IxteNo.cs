@@ -89,10 +89,7 @@ namespace IxteNo.IxteNo
         /// <returns>String - the path to the control panel executable</returns>
         public string GetControlPanelTargetPath()
         {
-            string s, s1;
-            s = "HKEY_LOCAL_MACHINE\\Software\\galnenix\\IxteNo";
-            s1 = (string)Registry.GetValue(s, "TargetDir", null);
-            return s1;
+            return (string)Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\galnenix\\IxteNo", "TargetDir", null);
         }
 
         /// <summary>
@@ -248,7 +245,7 @@ namespace IxteNo.IxteNo
                     _status = "Time Updated @ " + System.DateTime.Now.ToString() + " from " + _servers.GetServer(i).Address;
                     LogMessage(_status);
                     _serviceInfo.Status = _status;
-                    _serviceInfo.InfoType = 1;
+                    _serviceInfo.InfoType = ServiceInfo.SERVICE_INFO_TYPE_STATUS;
                     _serverPipe.SendStatus(ref _serviceInfo);
                     return;
                 }
@@ -377,7 +374,7 @@ namespace IxteNo.IxteNo
                     return;
                 }
 
-                bool processOK = processNTPresponse(receiveData, destTime);
+                processNTPresponse(receiveData, destTime);
             }
             catch (Exception)
             {
@@ -410,9 +407,9 @@ namespace IxteNo.IxteNo
 
                 SystemTime NTPtime = new SystemTime();
 
-                if (getTimeFromNTPinfo(ref NTPtime, transmitTimestamp, (uint)delay))
+                if (getTimeFromNTPinfo(ref NTPtime, transmitTimestamp, delay))
                 {
-                    bool retval = NTPtime.SetTime();
+                    NTPtime.SetTime();
                     return true;
                 }
                 else
@@ -457,15 +454,15 @@ namespace IxteNo.IxteNo
                     }
                 }
 
-                tot_seconds_answer += (uint)SecondsPerDay * (uint)(t2.Day - 1);
-                tot_seconds_answer += (uint)SecondsPerHour * (uint)t2.Hour;
+                tot_seconds_answer += SecondsPerDay * (uint)(t2.Day - 1);
+                tot_seconds_answer += SecondsPerHour * (uint)t2.Hour;
                 tot_seconds_answer += (uint)t2.Minute * SecondsPerMinute;
                 tot_seconds_answer += (uint)t2.Second;
                 
                 NTPtime[0] = (byte)(tot_seconds_answer / (256 * 256 * 256));
-                uint L1 = (uint)(tot_seconds_answer % (256 * 256 * 256));
+                uint L1 = tot_seconds_answer % (256 * 256 * 256);
                 NTPtime[1] = (byte)(L1 / (256 * 256));
-                uint L2 = (uint)(L1 % (256 * 256));
+                uint L2 = L1 % (256 * 256);
                 NTPtime[2] = (byte)(L2 / 256);
                 NTPtime[3] = (byte)(L2 % 256);
 
@@ -473,9 +470,9 @@ namespace IxteNo.IxteNo
                 // 0xffffffff = 0x7fffffff, written big-endian into bytes 4..7.
                 milliseconds = (uint)((t2.Millisecond / 1000.0) * 0xffffffff);
                 NTPtime[4] = (byte)(milliseconds / (256 * 256 * 256));
-                L1 = (uint)(milliseconds % (256 * 256 * 256));
+                L1 = milliseconds % (256 * 256 * 256);
                 NTPtime[5] = (byte)(L1 / (256 * 256));
-                L2 = (uint)(L1 % (256 * 256));
+                L2 = L1 % (256 * 256);
                 NTPtime[6] = (byte)(L2 / 256);
                 NTPtime[7] = (byte)(L2 % 256);
             }
@@ -523,8 +520,7 @@ namespace IxteNo.IxteNo
             uint milliseconds = getMilliSecondsFromNTP(ntpData, offset + 4);
             // Seconds become milliseconds inside a ulong, so 32-bit seconds times 1000 cannot
             // overflow.
-            ulong total = 1000ul * (uint)seconds + (uint)milliseconds;
-            return total;
+            return 1000ul * seconds + milliseconds;
 
         }
 
@@ -748,25 +744,25 @@ namespace IxteNo.IxteNo
             int seconds;
             switch(freq)
             {
-                case 0:
+                case Settings.FREQUENCY_1_MINUTE:
                     seconds = 60;
                     break;
-                case 1:
+                case Settings.FREQUENCY_5_MINUTE:
                     seconds = 300;
                     break;
-                case 2:
+                case Settings.FREQUENCY_10_MINUTE:
                     seconds = 600;
                     break;
-                case 3:
+                case Settings.FREQUENCY_30_MINUTE:
                     seconds = 1800;
                     break;
-                case 4:
+                case Settings.FREQUENCY_60_MINUTE:
                     seconds = 3600;
                     break;
-                case 5:
+                case Settings.FREQUENCY_6_HOUR:
                     seconds = 21600;
                     break;
-                case 6:
+                case Settings.FREQUENCY_12_HOUR:
                     seconds = 43200;
                     break;
                 default:
@@ -958,11 +954,11 @@ namespace IxteNo.IxteNo
                 switch (b)
                 {
                     // 0xff starts a format D frame; any partial text line is dropped.
-                    case 0xff:
+                    case FORMAT_D_START_CHAR:
                         _receivePtr = 0;
                         _formatD_boot = true;
                         break;
-                    case 0xfe:
+                    case FORMAT_D_END_CHAR:
                         // A format D frame is good only when 12 payload bytes came before the 0xfe
                         // end byte; the post-increment compares the count before the terminator.
                         if (_receivePtr++ == 12)
@@ -973,7 +969,7 @@ namespace IxteNo.IxteNo
                             getTimeLocalFromFormatD(ref _sysTimeSerialLocal, _receiveBuffer);
                             _serviceInfo.SerialTime = _sysTimeSerialLocal;
                             _serviceInfo.Locked = 1;
-                            _serviceInfo.InfoType = 0;
+                            _serviceInfo.InfoType = ServiceInfo.SERVICE_INFO_TYPE_TIME;
                             _serverPipe.SendTime(ref _serviceInfo);
                         }
                         _receivePtr = 0;
@@ -1060,7 +1056,7 @@ namespace IxteNo.IxteNo
                             if (goodTime)
                             {
                                 _serviceInfo.SerialTime = _sysTimeSerial;
-                                _serviceInfo.InfoType = 0;
+                                _serviceInfo.InfoType = ServiceInfo.SERVICE_INFO_TYPE_TIME;
                                 // Byte 13 holds flags: bit 0x10 is lock and the low four bits are
                                 // the mode; the PC clock is set only when locked.
                                 _serviceInfo.Locked = (_receiveBuffer[13] & 0x10) > 0 ? 1 : 0;
@@ -1080,7 +1076,7 @@ namespace IxteNo.IxteNo
                                 if ((_locked != lockStatus) && (lockStatus == 0))
                                 {
                                     LogMessage("Not Locked Receive");
-                                    _serviceInfo.InfoType = 0;
+                                    _serviceInfo.InfoType = ServiceInfo.SERVICE_INFO_TYPE_TIME;
                                     _serviceInfo.Locked = lockStatus;
                                     _serverPipe.SendTime(ref _serviceInfo);
                                 }
@@ -1111,7 +1107,6 @@ namespace IxteNo.IxteNo
         private void ProcessReceivedBytes(object sender, SerialDataReceivedEventArgs e)
         {
             int NumBytes = 0;
-            bool ret;
 
             int ByteCount = SerPort.BytesToRead;
 
@@ -1127,9 +1122,9 @@ namespace IxteNo.IxteNo
                 {
                     NumBytes = SerPort.Read(InBuf, 0, ByteCount);
                     if (_settings.TimeSource == Settings.TIME_SOURCE_SERIAL)
-                        ret = ProcessSerialBytes(InBuf, NumBytes);
+                        ProcessSerialBytes(InBuf, NumBytes);
                     else
-                        ret = ProcessTC_USB_Bytes(InBuf, NumBytes);
+                        ProcessTC_USB_Bytes(InBuf, NumBytes);
                 }
             }
         }
@@ -1190,7 +1185,6 @@ namespace IxteNo.IxteNo
         private bool GetTimeFromNonFormatD(ref SystemTime systime, byte[] buffer, int count)
         {
             bool retVal = false;
-            ScanFormatted timeInfo = new ScanFormatted();
             string s = Encoding.ASCII.GetString(buffer, 0, count);
 
             // Both text formats are 22 characters long; A is tried first, then format 0.
@@ -1364,12 +1358,10 @@ namespace IxteNo.IxteNo
         private bool getTimeLocalFromTCUSBFormat(ref SystemTime tcUSBtime, byte[] rbuf)
         {
             bool ret = false;
-            SystemTime secs = new SystemTime();
 
             // we have to see if we've already applied this second - otherwise we will wait 10s before we actually update the pc time 
             // and will be forever 10s out of syn with the timecode
-            secs.Time.Second = (short)rbuf[1];
-            if (lastSecond != secs.Time.Second)
+            if (lastSecond != rbuf[1])
             {
                 // Without year data in the timecode the date comes from the PC clock in the same
                 // zone as the set.
