@@ -45,7 +45,6 @@ namespace IxteNo
                 ReadSettingsFromFile();
 
                 PopulateServers();
-                cmdFrequency.SelectedIndex = 0;
                 chkUpdatePCfromNTP.Checked = _settings.UpdatePCfromNTP;
                 // A stored Frequency outside the list would make SelectedIndex throw, so it is
                 // reset to the first choice, as the model and time zone are below.
